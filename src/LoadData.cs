@@ -61,8 +61,9 @@ public class LoadData : MonoBehaviour
             TempCard.health = int.Parse(Temp[0]);
             TempCard.attack = int.Parse(Temp[1]);
             TempCard.Sigil = int.Parse(Temp[2]);
-            // The sigil index must lie within the Sigils array; -1 here throws.
-            TempCard.SigilSprite = Sigils[TempCard.Sigil];
+            // Sigil -1 means no sigil, and so no sigil sprite.
+            if (TempCard.Sigil != -1)
+                TempCard.SigilSprite = Sigils[TempCard.Sigil];
             TempCard.bloodCost = int.Parse(Temp[3]);
             TempCard.boneCost = int.Parse(Temp[4]);
             TempCard.CardName = Temp[5];

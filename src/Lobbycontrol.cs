@@ -121,11 +121,8 @@ public class Lobbycontrol : MonoBehaviourPunCallbacks
                 ro.CustomRoomProperties = hash;
 
 
+                // The game scene loads in OnJoinedRoom, once the server has made the room.
                 PhotonNetwork.CreateRoom(RoomCode, ro);
-
-                // The game scene loads right after the create request, without waiting for the
-                // server to confirm it.
-                SceneManager.LoadScene(index);
             }
             else
             {

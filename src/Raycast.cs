@@ -48,7 +48,7 @@ public class Raycast : MonoBehaviour
             }
             else
             {
-                if (hit.collider.tag == "Bell" && Input.GetMouseButtonDown(0) && transform.parent.GetComponent<Move>().IsMyTurn && GetComponent<Move>().IsOtherPlayerConnected && Selected == null)
+                if (hit.collider.tag == "Bell" && Input.GetMouseButtonDown(0) && transform.parent.GetComponent<Move>().IsMyTurn && transform.parent.GetComponent<Move>().IsOtherPlayerConnected && Selected == null)
                 {
                     hit.collider.GetComponent<Animator>().SetTrigger("Ring");
 
