@@ -33,6 +33,8 @@ public abstract class Play : IDisposable
         PhotonNetwork.OfflineMode = false;
         Environment.SetEnvironmentVariable("PUN_SERVER", "localhost:" + Port);
         Application.dataPath = Path.Combine(Folder, "Data");
+        Screen.width = 1920;
+        Screen.height = 1080;
         System.Console.SetOut(Output);
         Engine.Register(Scenes.Build);
     }
@@ -73,6 +75,40 @@ public abstract class Play : IDisposable
     {
         Transform hand = Named("Hand").transform;
         return Enumerable.Range(0, hand.childCount).Select(i => hand.GetChild(i).GetChild(0).GetChild(0).GetComponent<CardDisplay>()).ToArray();
+    }
+
+    protected static string Text(string name)
+    {
+        return Named(name).GetComponent<UnityEngine.UI.Text>().text;
+    }
+
+    /// <summary>
+    /// The table with the opponent present, as the room would tell it, and one card of that id in
+    /// the hand.
+    /// </summary>
+    protected static GameTable Table(int card)
+    {
+        Open(2);
+        Find<Move>().IsOtherPlayerConnected = true;
+        GameTable table = Find<GameTable>();
+        table.TakeCard(1);
+        Hand()[0].myId = card;
+        return table;
+    }
+
+    protected static void Put(GameTable table, int lane, int card)
+    {
+        table.Lines[lane] = card;
+        table.CardUpdate(lane, card);
+    }
+
+    protected void AddCard(string folder, string data)
+    {
+        string path = Path.Combine(Folder, "CustomCards", folder);
+        Directory.CreateDirectory(path);
+        File.WriteAllText(Path.Combine(path, "CardData.txt"), data);
+        // A PNG's header, which is all that is read of it.
+        File.WriteAllBytes(Path.Combine(path, "icon.png"), Convert.FromHexString("89504E470D0A1A0A0000000D4948445200000004000000030802000000000000000000000049444154"));
     }
 
     protected static void Open(int scene)
