@@ -37,9 +37,11 @@ namespace Photon
             Listen(listener);
         }
 
+        /// <summary>
+        /// Serves the clients of a listener that has been started.
+        /// </summary>
         public static void Listen(TcpListener listener)
         {
-            listener.Start();
             while (true)
             {
                 TcpClient client = listener.AcceptTcpClient();
