@@ -70,6 +70,9 @@ public class CustomCongController : MonoBehaviour
         // The index selects from GetFiles, whose order is not guaranteed, so the same index can
         // pick another file.
         string[] FileList = Directory.GetFiles(path);
+        // An index past the last file has no song to play.
+        if (FolderFileId >= FileList.Length)
+            yield break;
 
         var url = "file://" + FileList[FolderFileId];
 
@@ -87,9 +90,9 @@ public class CustomCongController : MonoBehaviour
 
                 www.SendWebRequest();
 
-                // Polls progress instead of yielding the request, so an error that never reaches 1
-                // keeps this loop running.
-                while (www.downloadProgress < 1)
+                // Polls progress instead of yielding the request; a request that ends in an error
+                // is done without its progress reaching 1.
+                while (www.downloadProgress < 1 && !www.isDone)
                 {
                     Debug.Log(www.downloadProgress);
 
@@ -120,8 +123,11 @@ public class CustomCongController : MonoBehaviour
             }
         }
 
+        // A file that was none of the three types, or could not be read, gives no clip to play.
+        if (song.clip == null)
+            yield break;
+
         songName = FileList[FolderFileId];
-        // Throws if the file was none of the three types, since the clip is then null.
         length = song.clip.length;
 
         song.Play();

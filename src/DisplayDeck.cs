@@ -51,7 +51,7 @@ public class DisplayDeck : MonoBehaviour
                 // Each row sits 25 units below the previous one; the first shown row is already at
                 // offset 25.
                 temp.transform.localPosition = new Vector3(temp.transform.localPosition.x, temp.transform.localPosition.y - (offset * 25), temp.transform.localPosition.z);
-                transform.localEulerAngles = Vector3.zero;
+                temp.localEulerAngles = Vector3.zero;
                 temp.localScale = Vector3.one;
                 temp.gameObject.SetActive(true);
 

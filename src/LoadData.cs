@@ -57,23 +57,34 @@ public class LoadData : MonoBehaviour
             }
 
             // CardData.txt lines in order are health, attack, sigil index, blood cost, bone cost,
-            // name; a short or non-numeric file throws and stops the loop.
-            TempCard.health = int.Parse(Temp[0]);
-            TempCard.attack = int.Parse(Temp[1]);
-            TempCard.Sigil = int.Parse(Temp[2]);
-            // Sigil -1 means no sigil, and so no sigil sprite.
-            if (TempCard.Sigil != -1)
-                TempCard.SigilSprite = Sigils[TempCard.Sigil];
-            TempCard.bloodCost = int.Parse(Temp[3]);
-            TempCard.boneCost = int.Parse(Temp[4]);
-            TempCard.CardName = Temp[5];
+            // name; a short or non-numeric file, or a sigil index outside Sigils, is logged and
+            // skipped.
+            try
+            {
+                TempCard.health = int.Parse(Temp[0]);
+                TempCard.attack = int.Parse(Temp[1]);
+                TempCard.Sigil = int.Parse(Temp[2]);
+                // Sigil -1 means no sigil, and so no sigil sprite.
+                if (TempCard.Sigil != -1)
+                    TempCard.SigilSprite = Sigils[TempCard.Sigil];
+                TempCard.bloodCost = int.Parse(Temp[3]);
+                TempCard.boneCost = int.Parse(Temp[4]);
+                TempCard.CardName = Temp[5];
+            }
+            catch (System.Exception e)
+            {
+                Debug.Log("The card data could not be read:");
+                Debug.LogError(e.Message);
+                continue;
+            }
 
             string temp = folder;
 
             icon = ReadTexture(temp);
 
-            // A folder with no icon image gives a null texture, and this line then throws.
-            TempCard.image = Sprite.Create(icon, new Rect(0f, 0f, icon.width, icon.height), new Vector2(0.5f, 0.5f));
+            // A folder with no icon image gives a null texture, and the card then has no art.
+            if (icon != null)
+                TempCard.image = Sprite.Create(icon, new Rect(0f, 0f, icon.width, icon.height), new Vector2(0.5f, 0.5f));
 
             FindObjectOfType<CardList>().Cards.Add(TempCard);
         }

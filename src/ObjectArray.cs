@@ -13,13 +13,13 @@ public class ObjectArray : MonoBehaviour
             transform.GetChild(i).localPosition = new Vector3(i - (1.55f * transform.childCount / offset), 0, 0);
         }
 
-        if (Input.GetKeyDown(KeyCode.D))
+        if (Input.GetKeyDown(KeyCode.D) && transform.childCount > 0)
         {
             // D and A rotate the row by moving the first child to the end or the last child to the
             // front.
             transform.GetChild(0).SetAsLastSibling();
         }
-        if (Input.GetKeyDown(KeyCode.A))
+        if (Input.GetKeyDown(KeyCode.A) && transform.childCount > 0)
         {
             transform.GetChild(transform.childCount - 1).SetAsFirstSibling();
         }

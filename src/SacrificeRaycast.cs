@@ -38,10 +38,11 @@ public class SacrificeRaycast : MonoBehaviour
 
     void Update()
     {
-        // Scrolling down cancels the sacrifice. Picked cards are deselected, and the pending card
-        // and table selection are dropped.
+        // Scrolling down cancels the sacrifice. Picked cards are deselected, a scheduled
+        // DelaySacrifice is called off, and the pending card and table selection are dropped.
         if (Input.mouseScrollDelta.y < 0)
         {
+            CancelInvoke("DelaySacrifice");
             playCard = null;
             gameObject.SetActive(false);
             FindObjectOfType<Raycast>().Selected = null;

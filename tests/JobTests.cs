@@ -130,9 +130,13 @@ public class JobTests : Play
         File.Move(Path.Combine(Folder, "CustomCards", "b", "icon.png"), Path.Combine(Folder, "CustomCards", "b", "icon.jpg"));
         File.Move(Path.Combine(Folder, "CustomCards", "c", "icon.png"), Path.Combine(Folder, "CustomCards", "c", "icon.jpeg"));
         Directory.CreateDirectory(Path.Combine(Folder, "CustomCards", "d"));
+        AddCard("e", "1\n1\n-1\n0\n0\nElm");
+        File.Delete(Path.Combine(Folder, "CustomCards", "e", "icon.png"));
+        AddCard("f", "2\n1");
         Open(1);
         Assert.Contains("error: Could not find file", Output.ToString());
-        Assert.Equal(new[] { "Ash", "Birch", "Cedar" }, Find<CardList>().Cards.Skip(16).Select(c => c.CardName).OrderBy(n => n));
+        Assert.Contains("The card data could not be read:", Output.ToString());
+        Assert.Equal(new[] { "Ash", "Birch", "Cedar", "Elm" }, Find<CardList>().Cards.Skip(16).Select(c => c.CardName).OrderBy(n => n));
         Assert.False(Hand().Single(d => d.textName.text == "Birch").sigilImage.gameObject.activeSelf);
     }
 

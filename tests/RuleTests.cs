@@ -91,11 +91,13 @@ public class RuleTests : Play
     }
 
     [Fact]
-    public void BloodCostWaitsForEnoughSacrificesAndASecondClickUnpicks()
+    public void BloodCostWaitsForEnoughSacrificesASecondClickUnpicksAndScrollCancels()
     {
         GameTable table = Table(2);
         Put(table, 0, 1);
         Put(table, 1, 1);
+        Type("click Front", "click \"Slot 0\"", "click \"Slot 1\"", "scroll", "wait 1");
+        Assert.Equal(new[] { 1, 1, -1, -1 }, table.Lines);
         Type("click Front", "click \"Slot 0\"", "click \"Slot 0\"", "click \"Slot 1\"", "wait 1");
         Assert.Equal(new[] { 1, 1, -1, -1 }, table.Lines);
         Type("click \"Slot 0\"", "wait 1", "click \"Slot 2\"", "wait 1");

@@ -39,11 +39,13 @@ namespace UnityEngine.Networking
 
         public DownloadHandlerAudioClip downloadHandler;
         public float downloadProgress;
+        public bool isDone;
 
         public AsyncOperation SendWebRequest()
         {
             downloadHandler.clip = DownloadHandlerAudioClip.Read(url.Substring("file://".Length), downloadHandler.type);
             downloadProgress = 1f;
+            isDone = true;
             return new AsyncOperation();
         }
 

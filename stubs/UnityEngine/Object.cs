@@ -232,6 +232,12 @@ namespace UnityEngine
             Engine.jobs.Add(new Engine.Job { owner = this, method = methodName, due = Engine.time + time });
         }
 
+        public void CancelInvoke(string methodName)
+        {
+            foreach (Engine.Job job in Engine.jobs.Where(j => j.owner == this && j.method == methodName))
+                job.stopped = true;
+        }
+
         public void StartCoroutine(IEnumerator routine)
         {
             Engine.Resume(this, routine);
