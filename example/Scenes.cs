@@ -66,7 +66,7 @@ public static class Scenes
         MenuRaycast menu = camera.AddComponent<MenuRaycast>();
         foreach (string name in new[] { "Host", "Join", "Deck", "Options", "People" })
         {
-            GameObject button = Clickable(name, null, "Untagged");
+            GameObject button = Clickable(name, "Untagged");
             button.layer = 8;
             button.AddComponent<Rigidbody>();
         }
@@ -186,13 +186,13 @@ public static class Scenes
 
         for (int i = 0; i < 4; i++)
         {
-            GameObject slot = Clickable("Slot " + i, null, "SacrificeSelection");
+            GameObject slot = Clickable("Slot " + i, "SacrificeSelection");
             slot.AddComponent<SacrificeCollider>().RowId = i;
             Make("Mark", slot, false);
-            Clickable("Target " + i, null, "Untagged").AddComponent<AbilityCollider>().RowId = i;
+            Clickable("Target " + i, "Untagged").AddComponent<AbilityCollider>().RowId = i;
         }
         foreach (string name in new[] { "Bell", "Mask1", "Mask2" })
-            Clickable(name, null, name).AddComponent<Animator>();
+            Clickable(name, name).AddComponent<Animator>();
 
         GameObject select = Make("CardSelect");
         Control(Make("Draw", select), value => table.TakeCard(0));
@@ -300,9 +300,9 @@ public static class Scenes
         return view;
     }
 
-    static GameObject Clickable(string name, GameObject parent, string tag)
+    static GameObject Clickable(string name, string tag)
     {
-        GameObject made = Make(name, parent);
+        GameObject made = Make(name);
         made.tag = tag;
         made.AddComponent<Collider>();
         return made;
