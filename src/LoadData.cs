@@ -78,9 +78,7 @@ public class LoadData : MonoBehaviour
                 continue;
             }
 
-            string temp = folder;
-
-            icon = ReadTexture(temp);
+            icon = ReadTexture(folder);
 
             // A folder with no icon image gives a null texture, and the card then has no art.
             if (icon != null)
